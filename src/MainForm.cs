@@ -25,7 +25,7 @@ namespace FezStartupParameters
         private CheckBox SinglethreadedCheck;
         private CheckBox NoLightingCheck;
         private Button ExitButton;
-        private Button SaveAndLaunchButton;
+        private Button SaveAndExitButton;
         private ToolTip MainToolTip;
         private Label HoverCaption;
         private Button DefaultsButton;
@@ -55,7 +55,7 @@ namespace FezStartupParameters
             SinglethreadedCheck = new System.Windows.Forms.CheckBox();
             NoLightingCheck = new System.Windows.Forms.CheckBox();
             ExitButton = new System.Windows.Forms.Button();
-            SaveAndLaunchButton = new System.Windows.Forms.Button();
+            SaveAndExitButton = new System.Windows.Forms.Button();
             MainToolTip = new System.Windows.Forms.ToolTip(components);
             NoSteamworksCheck = new System.Windows.Forms.CheckBox();
             PauseUnfocusCheck = new System.Windows.Forms.CheckBox();
@@ -135,15 +135,15 @@ namespace FezStartupParameters
             ExitButton.UseVisualStyleBackColor = true;
             ExitButton.Click += new System.EventHandler(ExitButton_Click);
             // 
-            // SaveAndLaunchButton
+            // SaveAndExitButton
             // 
-            SaveAndLaunchButton.Location = new System.Drawing.Point(55, 275);
-            SaveAndLaunchButton.Name = "SaveAndLaunchButton";
-            SaveAndLaunchButton.Size = new System.Drawing.Size(134, 25);
-            SaveAndLaunchButton.TabIndex = 6;
-            SaveAndLaunchButton.Text = "Save And Exit";
-            SaveAndLaunchButton.UseVisualStyleBackColor = true;
-            SaveAndLaunchButton.Click += new System.EventHandler(SaveAndLaunchButton_Click);
+            SaveAndExitButton.Location = new System.Drawing.Point(55, 275);
+            SaveAndExitButton.Name = "SaveAndExitButton";
+            SaveAndExitButton.Size = new System.Drawing.Size(134, 25);
+            SaveAndExitButton.TabIndex = 6;
+            SaveAndExitButton.Text = "Save And Exit";
+            SaveAndExitButton.UseVisualStyleBackColor = true;
+            SaveAndExitButton.Click += new System.EventHandler(SaveAndExitButton_Click);
             // 
             // NoSteamworksCheck
             // 
@@ -204,7 +204,7 @@ namespace FezStartupParameters
             // 
             // MainForm
             // 
-            AcceptButton = SaveAndLaunchButton;
+            AcceptButton = SaveAndExitButton;
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             CancelButton = ExitButton;
@@ -214,7 +214,7 @@ namespace FezStartupParameters
             Controls.Add(NoSteamworksCheck);
             Controls.Add(HoverCaption);
             Controls.Add(DefaultsButton);
-            Controls.Add(SaveAndLaunchButton);
+            Controls.Add(SaveAndExitButton);
             Controls.Add(ExitButton);
             Controls.Add(NoLightingCheck);
             Controls.Add(SinglethreadedCheck);
@@ -269,7 +269,7 @@ namespace FezStartupParameters
             Close();
         }
 
-        private void SaveAndLaunchButton_Click(object sender, System.EventArgs e)
+        private void SaveAndExitButton_Click(object sender, System.EventArgs e)
         {
             // Options already mirrors every checkbox, since each CheckedChanged handler copies its
             // state in.

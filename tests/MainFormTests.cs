@@ -79,7 +79,7 @@ namespace FezStartupParameters.Tests
             MainForm form = Open();
             Box(form, "WindowedCheck").Checked = true;
             Box(form, "NoLightingCheck").Checked = true;
-            Click(form, "SaveAndLaunchButton");
+            Click(form, "SaveAndExitButton");
 
             Assert.True(form.IsDisposed);
             LaunchOptions saved = SdlSerializer.Deserialize<LaunchOptions>(FilePath);
