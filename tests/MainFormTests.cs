@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Common;
 using ContentSerialization;
-using FezStartupParameters;
 using Xunit;
 
 namespace FezStartupParameters.Tests
